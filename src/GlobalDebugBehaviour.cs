@@ -57,18 +57,29 @@ public class GlobalDebugBehaviour : MonoBehaviour, IMessageObserver {
 
 				
 				case MessageDebug.DebugType.FATAL:
+					AddLine( pType, lMessageDebug.text );
 					break;
 
 				case MessageDebug.DebugType.ERROR:
+					AddLine( pType, lMessageDebug.text );
 					break;
 
 				case MessageDebug.DebugType.WARNING:
+					AddLine( pType, lMessageDebug.text );
 					break;
 
 				case MessageDebug.DebugType.VERBOSE:
+					AddLine( pType, lMessageDebug.text );
 					break;
 			}          	
 		}
+	}
+
+	void AddLine( MessageDebug.DebugType p_type, string p_text ) {
+		if ( !dictionary.ContainsKey( p_type ) ) {
+			dictionary[ p_type ] = new List<string>();
+		}
+		dictionary[ p_type ].Add( p_text );
 	}
 
 	void OnApplicationQuit() {

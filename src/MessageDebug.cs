@@ -8,10 +8,19 @@ public class MessageDebug : IMessage
 {
 	public enum DebugType 
 	{
-		TYPE_FATAL, 
-		TYPE_ERROR,
-		TYPE_WARNING,
-		TYPE_VERBOSE
+		FATAL, 
+		ERROR,
+		WARNING,
+		VERBOSE,
+		REMOVE_ALL,
+		REMOVE_ALL_FATAL,
+		REMOVE_ALL_ERROR,
+		REMOVE_ALL_WARNING,
+		REMOVE_ALL_VERBOSE,
+		REMOVE_FATAL,
+		REMOVE_ERROR,
+		REMOVE_WARNING,
+		REMOVE_VERBOSE
 	}
 	
 	public DebugType type;
@@ -19,6 +28,11 @@ public class MessageDebug : IMessage
 	
 	private MessageDebug() 
 	{
+	}
+
+	public DebugType GetDebugType() 
+	{
+		return type;
 	}
 	
 	private static MessageDebug instance = new MessageDebug();
@@ -28,25 +42,25 @@ public class MessageDebug : IMessage
 	public static MessageDebug CreateFatal(string p_text) 
 	{
 		Debug.LogError(p_text);
-		return Create(DebugType.TYPE_FATAL, p_text);
+		return Create(DebugType.FATAL, p_text);
 	}
 	
 	public static MessageDebug CreateError(string p_text) 
 	{
 		Debug.LogError(p_text);
-		return Create(DebugType.TYPE_ERROR, p_text);
+		return Create(DebugType.ERROR, p_text);
 	}
 
 	public static MessageDebug CreateWarning(string p_text) 
 	{
 		Debug.Log(p_text);
-		return Create(DebugType.TYPE_WARNING, p_text);
+		return Create(DebugType.WARNING, p_text);
 	}
 	
 	public static MessageDebug CreateVerbose(string p_text) 
 	{
 		Debug.Log(p_text);
-		return Create(DebugType.TYPE_VERBOSE, p_text);
+		return Create(DebugType.VERBOSE, p_text);
 	}
 	
 	/// <summary>

@@ -1,0 +1,4 @@
+public interface IMessageObserver
+{
+	void OnMessage(IMessage p_msg);
+}
