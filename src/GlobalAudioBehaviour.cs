@@ -89,9 +89,8 @@ public class GlobalAudioBehaviour : MonoBehaviour, IMessageObserver {
 
 		_timeBeforeNextRandomFX -= Time.deltaTime;
 		if ( _timeBeforeNextRandomFX < 0 ) {
-			// random01 is in about -0.5..0.5, so with 200 the next delay is -100..100 s. A
-			// negative value fires again on the next frame.
-			float random01 = GlobalUtils.GetRandom( 0, 100 ) / 100.0f - 0.5f;
+			// random01 is in about 0.5..1.5, so with 200 the next delay is 100..300 s.
+			float random01 = GlobalUtils.GetRandom( 0, 100 ) / 100.0f + 0.5f;
 			_timeBeforeNextRandomFX = TIME_BETWEEN_RANDOM_FX * random01;
 			string lBackgroundFxToLoad = GlobalUtils.GetRandomThemeObjectIdentifier( ThemeStructure.BACKGROUND_FX_PREFIX, ThemeStructure.BACKGROUND_FX_COUNT );
 

@@ -281,11 +281,20 @@ public sealed class ThemeManager : MonoBehaviour
     private void OnLoadThemeStructureFileFailed(WWWIP p_www)
     {
 		Debug.LogError("Failed to download important file: " + ((p_www != null) ? p_www.AjustedResourcePath : string.Empty));
+        MessageDispatcher.Instance.postMessage(MessageThemeLoaded.Create(false));
     }
 
 	private void OnAssetBundleLoadingFailed(WWWIP p_www)
 	{
         Debug.LogError("Failed to download important file: " + ((p_www != null) ? p_www.AjustedResourcePath : string.Empty));
+        MessageDispatcher.Instance.postMessage(MessageThemeLoaded.Create(false));
+    }
+
+    private void OnAssetBundleLoaded(WWWIP p_www)
+    {
+        themeCache.SetAssetBundle(p_www.www.assetBundle);
+        isThemeLoaded = true;
+        MessageDispatcher.Instance.postMessage(MessageThemeLoaded.Create(true));
     }
 
     /// <summary>
@@ -328,7 +337,15 @@ public sealed class ThemeManager : MonoBehaviour
 		// Forces a collection before parsing, which allocates the whole JSON tree.
 		GC.Collect ();
 		ThemeStructure l_t = BuildThemeStructureFromFile (p_www);
+		if (!l_t.IsValid ())
+		{
+			OnLoadThemeStructureFileFailed (p_www);
+			return;
+		}
+		isThemeLoaded = false;
 		themeCache = new ThemeStructureCache (l_t, p_www.identifier);
+		MessageDispatcher.Instance.postMessage (MessageDownloadAssetBundle.Create (new WWWIP (WWWIP.Type.TypeAssetBundle, l_t.GetAssetBundle (), p_www.identifier),
+			OnAssetBundleLoaded, OnAssetBundleLoadingFailed, new List<string> (l_t.GetFilesDictionary ().Values)));
 	}
 
     /// <summary>
