@@ -77,4 +77,32 @@ public class MessageWebServer : IMessage {
         onSuccess = p_onSuccess;
         onFailure = p_onFailure;
     }
+
+    private static MessageWebServer Create(Type p_type, string[] p_fields, Action<MessageWebServer> p_onSuccess, Action<MessageWebServer> p_onFailure)
+    {
+        WWWForm l_form = new WWWForm();
+        l_form.AddField("type", (int)p_type);
+        for (int l_i = 0; l_i < p_fields.Length; l_i += 2)
+        {
+            l_form.AddField(p_fields[l_i], p_fields[l_i + 1]);
+        }
+        return new MessageWebServer(p_type, GlobalUtils.SCORE_SERVER_ADDRESS, l_form, p_onSuccess, p_onFailure);
+    }
+
+    public static MessageWebServer CreateAddGameSession(string p_uniqueIdentifier, Action<MessageWebServer> p_onSuccess, Action<MessageWebServer> p_onFailure)
+    {
+        return Create(Type.TYPE_ADD_GAME_SESSION, new string[] { "uid", p_uniqueIdentifier }, p_onSuccess, p_onFailure);
+    }
+
+    public static MessageWebServer CreateAddAGameStatistics(string p_playerID, StatisticEntry p_entry, Action<MessageWebServer> p_onSuccess, Action<MessageWebServer> p_onFailure)
+    {
+        return Create(Type.TYPE_ADD_A_GAME_STATISTICS, new string[] { "player", p_playerID, "entry", p_entry.ToString() }, p_onSuccess, p_onFailure);
+    }
+
+    public static MessageWebServer CreatePlayerBestAndRankScoreAndTimeForLayout(string p_playerID, StatisticEntry.Difficulty p_difficulty, string p_theme, string p_layout,
+        Action<MessageWebServer> p_onSuccess, Action<MessageWebServer> p_onFailure)
+    {
+        return Create(Type.TYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT,
+            new string[] { "player", p_playerID, "difficulty", ((int)p_difficulty).ToString(), "theme", p_theme, "layout", p_layout }, p_onSuccess, p_onFailure);
+    }
 }
