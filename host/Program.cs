@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -45,8 +44,7 @@ public static class Program
 			{
 				float l_seconds;
 				float.TryParse(l_words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out l_seconds);
-				// Frames are paced at the real time, as the engine runs them.
-				Scene.RunUntil(() => { Thread.Sleep(30); return false; }, l_seconds);
+				Scene.RunUntil(() => false, l_seconds);
 			}
 			else if (l_words.Length > 0)
 			{

@@ -81,8 +81,9 @@ public class Scene
 	}
 
 	/// <summary>
-	/// Runs frames of p_frameTime game seconds until the condition holds or p_seconds of game time
-	/// have passed; the file and network work of the game goes on in threads meanwhile.
+	/// Runs frames of p_frameTime seconds, paced at the real time as the engine runs them, until
+	/// the condition holds or p_seconds have passed; the file and network work of the game goes on
+	/// in threads meanwhile.
 	/// </summary>
 	public static bool RunUntil(Func<bool> p_condition, float p_seconds, float p_frameTime = 1 / 30f)
 	{
@@ -93,7 +94,7 @@ public class Scene
 				return true;
 			}
 			EngineLoop.Frame(p_frameTime);
-			Thread.Sleep(2);
+			Thread.Sleep((int)(p_frameTime * 1000));
 		}
 		return p_condition();
 	}

@@ -142,7 +142,7 @@ public class StartTests
 			Assert.Contains("[gui] window Verboses\n[gui]   hello\n", l_output.Replace("\r", ""));
 			Assert.True(l_scene.Find("ChangeLayoutDialog").activeSelf);
 			Assert.Contains("? no method Nothing on MainToolbar", l_output);
-			Assert.True(Time.time - l_start >= 0.5f);
+			Assert.InRange(Time.time - l_start, 0.45f, 0.55f);
 			// Nothing is read after quit, which ran OnApplicationQuit.
 			Assert.Equal(2, l_output.Split("window Fatals").Length);
 			Assert.Contains("open url", l_output);
