@@ -63,7 +63,7 @@ public static class Program
 		bool l_isSent = false;
 		if (l_object != null)
 		{
-			foreach (Component l_component in l_object.GetComponents())
+			foreach (Component l_component in l_object.GetComponents<Component>())
 			{
 				MethodInfo l_method = l_component.GetType().GetMethod(p_method, Type.EmptyTypes);
 				if (l_method != null)

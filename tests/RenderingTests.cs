@@ -82,6 +82,22 @@ public class RenderingTests
 		}
 	}
 
+	/// <summary>
+	/// A component showing the event of tile 4, switched on and updated half-way, then left on
+	/// until its coefficient is full.
+	/// </summary>
+	private MahjongRenderingComponent BeginEvent(MahjongGrid p_grid, MahjongGrid.BoardEvent p_event)
+	{
+		MahjongRenderingComponent l_tiles = Create(new GameObject("Board"));
+		l_tiles.tile1 = 4;
+		l_tiles.eventConcerned = p_event;
+		p_grid.setTileEvent(4, p_event, true);
+		EngineLoop.Frame(0.25f);
+		Assert.False(l_tiles.updateCurrentState(p_grid));
+		EngineLoop.Frame(0.5f);
+		return l_tiles;
+	}
+
 	[Theory]
 	[InlineData(MahjongGrid.BoardEvent.BOARD_EVENT_NEW_ADVICE, "advice", 0.5f)]
 	[InlineData(MahjongGrid.BoardEvent.BOARD_EVENT_COMBO, "combo", 0.5f)]
@@ -91,14 +107,8 @@ public class RenderingTests
 	{
 		using (new TestWorld())
 		{
-			MahjongRenderingComponent l_tiles = Create(new GameObject("Board"));
 			MahjongGrid l_grid = new MahjongGrid(1);
-			l_tiles.tile1 = 4;
-			l_tiles.eventConcerned = p_event;
-			l_grid.setTileEvent(4, p_event, true);
-			EngineLoop.Frame(0.25f);
-			Assert.False(l_tiles.updateCurrentState(l_grid));
-			EngineLoop.Frame(0.5f);
+			MahjongRenderingComponent l_tiles = BeginEvent(l_grid, p_event);
 			l_grid.setTileEvent(4, p_event, false);
 			EngineLoop.Frame(0.25f);
 			Assert.False(l_tiles.updateCurrentState(l_grid));
@@ -117,14 +127,8 @@ public class RenderingTests
 	{
 		using (new TestWorld())
 		{
-			MahjongRenderingComponent l_tiles = Create(new GameObject("Board"));
 			MahjongGrid l_grid = new MahjongGrid(1);
-			l_tiles.tile1 = 4;
-			l_tiles.eventConcerned = p_event;
-			l_grid.setTileEvent(4, p_event, true);
-			EngineLoop.Frame(0.25f);
-			Assert.False(l_tiles.updateCurrentState(l_grid));
-			EngineLoop.Frame(0.5f);
+			MahjongRenderingComponent l_tiles = BeginEvent(l_grid, p_event);
 			l_tiles.isManageActiveToFalse = true;
 			Assert.False(l_tiles.updateCurrentState(l_grid));
 			Assert.True(l_tiles.gameObject.activeSelf);

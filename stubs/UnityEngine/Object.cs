@@ -108,9 +108,17 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component[] GetComponents()
+		public T[] GetComponents<T>() where T : class
 		{
-			return components.ToArray();
+			List<T> l_found = new List<T>();
+			foreach (Component l_component in components)
+			{
+				if (l_component is T)
+				{
+					l_found.Add(l_component as T);
+				}
+			}
+			return l_found.ToArray();
 		}
 
 		public void SetActive(bool p_value)
