@@ -41,6 +41,7 @@ public sealed class ThemeManager : MonoBehaviour
     public Texture playerDefaultAvatarTexture { get; private set; }
     public bool isThemeLoaded { get; private set; }
     private ThemeStructureCache themeCache;
+    private ThemeStructureCache loadingThemeCache;
     private Dictionary<string, string> existingThemeFolders = new Dictionary<string, string>();
     private Dictionary<string, string> existingThemeDescriptionFiles = new Dictionary<string, string>();
     private List<string> availableThemes = new List<string>();
@@ -292,7 +293,8 @@ public sealed class ThemeManager : MonoBehaviour
 
     private void OnAssetBundleLoaded(WWWIP p_www)
     {
-        themeCache.SetAssetBundle(p_www.www.assetBundle);
+        loadingThemeCache.SetAssetBundle(p_www.www.assetBundle);
+        themeCache = loadingThemeCache;
         isThemeLoaded = true;
         MessageDispatcher.Instance.postMessage(MessageThemeLoaded.Create(true));
     }
@@ -342,8 +344,7 @@ public sealed class ThemeManager : MonoBehaviour
 			OnLoadThemeStructureFileFailed (p_www);
 			return;
 		}
-		isThemeLoaded = false;
-		themeCache = new ThemeStructureCache (l_t, p_www.identifier);
+		loadingThemeCache = new ThemeStructureCache (l_t, p_www.identifier);
 		MessageDispatcher.Instance.postMessage (MessageDownloadAssetBundle.Create (new WWWIP (WWWIP.Type.TypeAssetBundle, l_t.GetAssetBundle (), p_www.identifier),
 			OnAssetBundleLoaded, OnAssetBundleLoadingFailed, new List<string> (l_t.GetFilesDictionary ().Values)));
 	}

@@ -72,17 +72,29 @@ public class ThemeTests
 	[Theory]
 	[InlineData(false, "team@example.com")]
 	[InlineData(true, "no mail")]
-	public void AThemeWithoutItsBundleOrWithAnInvalidDescriptionFailsToLoad(bool p_withBundle, string p_authorMail)
+	public void AThemeWithoutItsBundleOrWithAnInvalidDescriptionFailsToLoadAndTheLoadedThemeStays(bool p_withBundle, string p_authorMail)
 	{
 		using (TestWorld l_world = new TestWorld())
 		{
 			l_world.AddTheme("broken", p_withBundle, false, p_authorMail);
 			UserPreferences.SetVersionIntoRegistry();
-			l_world.StartGame();
+			PlayerPrefs.SetFloat("lighting_asian", 0.3f);
+			Scene l_scene = l_world.StartGame();
+			ThemeManager l_themes = ThemeManager.Instance;
 			Recorder<MessageThemeLoaded> l_loaded = new Recorder<MessageThemeLoaded>(m => m.isSuccess);
-			ThemeManager.Instance.LoadTheme("broken");
+			l_themes.LoadTheme("broken");
 			Assert.True(Scene.RunUntil(() => l_loaded.seen.Count > 0, 10));
 			Assert.Equal(new object[] { false }, l_loaded.seen);
+
+			float l_intensity;
+			Assert.True(l_themes.isThemeLoaded);
+			Assert.Equal("asian", l_themes.GetThemeName());
+			Assert.Equal("fortress", l_themes.GetThemeLayoutName(1));
+			Assert.True(l_themes.GetFloatValue(ThemeStructure.SYMBOLS_LIGHT_INTENSITY, out l_intensity) && l_intensity == 1.2f);
+			Assert.Equal(1.5f, l_scene.Find("BumpLight").GetComponent<Light>().intensity, 5);
+			AudioSource l_music = l_scene.Find("AudioMusic").GetComponent<AudioSource>();
+			Assert.True(Scene.RunUntil(() => l_music.isPlaying, 1));
+			Assert.StartsWith("music_", l_music.clip.name);
 		}
 	}
 
