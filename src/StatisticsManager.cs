@@ -36,20 +36,28 @@ public class StatisticsManager : MonoBehaviour {
 		return GlobalUtils.APPLICATION_PERSISTENT_DATA_PATH + "/statistics/" + p_playerID + ".txt";
 	}
 
+	/// <summary>
+	/// Statistics already held were read when the player's first entry came, and hold every entry
+	/// since: a read that ends later leaves them in place.
+	/// </summary>
 	private void OnPlayerStatisticsRead( string p_playerID, PlayerStatistics p_statistics ) {
-		playersStatistics[ p_playerID ] = p_statistics;
+		if ( !playersStatistics.ContainsKey( p_playerID ) ) {
+			playersStatistics[ p_playerID ] = p_statistics;
+		}
 		if ( p_playerID == UserPreferences.GetCurrentPlayerID() && playerStatisticsEvaluator != null ) {
-			playerStatisticsEvaluator.Initialize( p_statistics );
+			playerStatisticsEvaluator.Initialize( playersStatistics[ p_playerID ] );
 		}
 	}
 
+	/// <summary>
+	/// A player's file is read at once the first time their statistics are needed, so that an entry
+	/// added before the read started in Update ends joins the older ones.
+	/// </summary>
 	private PlayerStatistics GetPlayerStatistics( string p_playerID ) {
-		PlayerStatistics lStatistics;
-		if ( !playersStatistics.TryGetValue( p_playerID, out lStatistics ) ) {
-			lStatistics = new PlayerStatistics();
-			playersStatistics.Add( p_playerID, lStatistics );
+		if ( !playersStatistics.ContainsKey( p_playerID ) ) {
+			new AsyncTaskReadPlayerStatistics( GetPlayerStatisticsPath( p_playerID ), p_playerID, OnPlayerStatisticsRead, null ).OnTaskDone();
 		}
-		return lStatistics;
+		return playersStatistics[ p_playerID ];
 	}
 
 	public void AddPlayerStatisticEntry( string p_playerID, StatisticEntry p_entry ) {

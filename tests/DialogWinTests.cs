@@ -97,6 +97,25 @@ public class DialogWinTests : System.IDisposable
 	}
 
 	[Fact]
+	public void AWinBeforeThePlayersStatisticsAreReadIsKeptWithTheNextOne()
+	{
+		Recorder<MessageAsyncAction> l_reads = new Recorder<MessageAsyncAction>(m => m.asyncAction is AsyncTaskReadPlayerStatistics);
+		scene = world.StartGame();
+		dialog = scene.Find("DialogWin").GetComponent<DialogWin>();
+		PlayerStatisticsEvaluator l_evaluator = scene.Find("PlayerStatisticsEvaluator").GetComponent<PlayerStatisticsEvaluator>();
+		Assert.True(Scene.RunUntil(() => l_reads.seen.Contains(true), 1));
+		Assert.False(l_evaluator.IsReady());
+		Win(700, 100);
+		string l_file = StatisticsManager.GetPlayerStatisticsPath(UserPreferences.GetCurrentPlayerID());
+		Assert.True(Scene.RunUntil(() => l_evaluator.IsReady() && File.Exists(l_file) && File.ReadAllLines(l_file).Length == 1, 10));
+		Win(10, 900);
+		Assert.True(Scene.RunUntil(() => File.Exists(l_file) && File.ReadAllLines(l_file).Length == 2, 10));
+		Assert.Equal(new[] { 2100, 100 }, new[] {
+			l_evaluator.GetLayoutBestScore("asian", "turtle", StatisticEntry.Mode.MODE_SINGLE_PLAYER, StatisticEntry.State.STATE_WON, StatisticEntry.Difficulty.DIFFICULTY_NORMAL),
+			l_evaluator.GetLayoutBestTime("asian", "turtle", StatisticEntry.Mode.MODE_SINGLE_PLAYER, StatisticEntry.State.STATE_WON, StatisticEntry.Difficulty.DIFFICULTY_NORMAL) });
+	}
+
+	[Fact]
 	public void ALostGameShowsLocalStatisticsAndSavesNothing()
 	{
 		Start(false);
