@@ -13,8 +13,16 @@ public class AsyncTaskAppendLinesToFile : AsyncTask {
 		actionOnFinishTask = p_actionOnFinishTask;
 	}
 
+	/// <summary>
+	/// Held while lines are appended, so that a rewrite of the file holding it keeps them.
+	/// </summary>
+	public static readonly object fileLock = new object();
+
 	public override void OnThreadRun(){
-		bool success = FilesUtils.AppendAllTextToFile(lines, absFilePath);
+		bool success;
+		lock(fileLock){
+			success = FilesUtils.AppendAllTextToFile(lines, absFilePath);
+		}
 		SetTaskDone(success);
 	}
 

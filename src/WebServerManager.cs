@@ -3,7 +3,8 @@ using System.Collections;
 
 /// <summary>
 /// Sends each MessageWebServer to the score server, then fills its result and calls onSuccess, or
-/// onFailure when the server could not be reached or answered with an error.
+/// onFailure when the server could not be reached or answered with an error. A request that worked
+/// also starts the upload of the statistics queued while the server could not be reached.
 /// </summary>
 public class WebServerManager : MonoBehaviour, IMessageObserver {
 
@@ -13,9 +14,17 @@ public class WebServerManager : MonoBehaviour, IMessageObserver {
 		}
 	}
 
+	private bool isUploadingUnpostedStatistics = false;
+
 	void Awake() {
 		DontDestroyOnLoad( this );
 		MessageDispatcher.Instance.attachObserver( this, typeof( MessageWebServer ) );
+		// Statistics queued in an earlier run are uploaded once a request to the server works.
+		WebServerStatsUPLOAD_UNPOSTED_STATISTICS.hasUnpostedData = WebServerStatsUPLOAD_UNPOSTED_STATISTICS.ReadQueuedLines().Count > 0;
+	}
+
+	private void OnUnpostedStatisticsUploaded() {
+		isUploadingUnpostedStatistics = false;
 	}
 
 	private IEnumerator SendRequest( MessageWebServer p_msg ) {
@@ -25,6 +34,10 @@ public class WebServerManager : MonoBehaviour, IMessageObserver {
 		p_msg.isConnectionToTheServerWorked = lWWW.error == null;
 		if ( p_msg.isConnectionToTheServerWorked ) {
 			p_msg.result = lWWW.text;
+			if ( WebServerStatsUPLOAD_UNPOSTED_STATISTICS.hasUnpostedData && !isUploadingUnpostedStatistics ) {
+				isUploadingUnpostedStatistics = true;
+				new WebServerStatsUPLOAD_UNPOSTED_STATISTICS( OnUnpostedStatisticsUploaded ).DoUpdate();
+			}
 			if ( p_msg.onSuccess != null ) {
 				p_msg.onSuccess( p_msg );
 			}

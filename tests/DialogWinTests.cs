@@ -115,6 +115,51 @@ public class DialogWinTests : System.IDisposable
 			l_evaluator.GetLayoutBestTime("asian", "turtle", StatisticEntry.Mode.MODE_SINGLE_PLAYER, StatisticEntry.State.STATE_WON, StatisticEntry.Difficulty.DIFFICULTY_NORMAL) });
 	}
 
+	private WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT.ReadTask ServerBests(string p_player)
+	{
+		WebServerStatsUsingPlayer.State? l_state = null;
+		WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT l_request = new WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT(
+			StatisticEntry.Difficulty.DIFFICULTY_NORMAL, "asian", "turtle", p_player, s => l_state = s);
+		l_request.DoUpdate();
+		Assert.True(Scene.RunUntil(() => l_state == WebServerStatsUsingPlayer.State.OK_FROM_SERVER, 10));
+		return l_request.readTask;
+	}
+
+	[Fact]
+	public void WinsQueuedWhileTheServerIsDownAreUploadedOnceItAnswersAtTheNextStart()
+	{
+		Start(false);
+		string l_queue = GlobalUtils.GetStatisticsToSendLatterOnPath();
+		Win(700, 100);
+		Assert.True(Scene.RunUntil(() => File.Exists(l_queue) && File.ReadAllLines(l_queue).Length == 1, 10));
+		Win(10, 900);
+		Assert.True(Scene.RunUntil(() => File.ReadAllLines(l_queue).Length == 2, 10));
+
+		world.StartServer();
+		MessageDispatcher.Instance.Destroy();
+		EngineLoop.Reset();
+		Recorder<MessageSendingOfflineScoreToServer> l_progress = new Recorder<MessageSendingOfflineScoreToServer>(m => m.current + "/" + m.total);
+		world.StartGame();
+		Assert.True(Scene.RunUntil(() => l_progress.seen.Count == 2, 10));
+		Assert.Equal(new object[] { "1/2", "2/2" }, l_progress.seen);
+		Assert.Equal(string.Empty, File.ReadAllText(l_queue));
+		Assert.False(WebServerStatsUPLOAD_UNPOSTED_STATISTICS.hasUnpostedData);
+		WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT.ReadTask l_bests = ServerBests(UserPreferences.GetCurrentPlayerID());
+		Assert.Equal(new[] { 2100, 100 }, new[] { l_bests.playerScore, l_bests.playerTime });
+	}
+
+	[Fact]
+	public void AQueuedLineThatTheServerRefusesStaysQueued()
+	{
+		string l_taken = "player 1$" + Won("turtle", 300, 200);
+		string l_refused = "$" + Won("turtle", 400, 300);
+		File.WriteAllText(GlobalUtils.GetStatisticsToSendLatterOnPath(), l_taken + "\n" + l_refused + "\n");
+		Start(true);
+		Assert.True(Scene.RunUntil(() => File.ReadAllText(GlobalUtils.GetStatisticsToSendLatterOnPath()) == l_refused + "\n", 10));
+		Assert.True(WebServerStatsUPLOAD_UNPOSTED_STATISTICS.hasUnpostedData);
+		Assert.Equal(300, ServerBests("player 1").playerScore);
+	}
+
 	[Fact]
 	public void ALostGameShowsLocalStatisticsAndSavesNothing()
 	{

@@ -1,7 +1,8 @@
 // Stand-in for the game's web server: a small HTTP server on loopback that answers the requests
 // that the game sends (MessageWebServer.Type, in the "type" form field). It counts game sessions,
 // stores the statistics posted to it, and answers a player's best score and time on a layout, the
-// world's best and the player's rank in both, computed from what it stored.
+// world's best and the player's rank in both, computed from what it stored. A request of another
+// type gets an error answer (400). Each request is printed with its type and its answer.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -76,8 +77,10 @@ public class ScoreServer
 				return;
 			}
 			string l_body = new StreamReader(l_context.Request.InputStream, Encoding.UTF8).ReadToEnd();
-			string l_answer = Answer(HttpUtility.ParseQueryString(l_body));
-			byte[] l_bytes = Encoding.UTF8.GetBytes(l_answer);
+			System.Collections.Specialized.NameValueCollection l_form = HttpUtility.ParseQueryString(l_body);
+			string l_answer = Answer(l_form);
+			Console.WriteLine("type " + l_form["type"] + ": " + (l_answer ?? "unknown type, error 400"));
+			byte[] l_bytes = l_answer == null ? null : Encoding.UTF8.GetBytes(l_answer);
 			l_context.Response.StatusCode = l_answer == null ? 400 : 200;
 			l_context.Response.ContentType = "text/xml";
 			l_context.Response.OutputStream.Write(l_bytes ?? new byte[0], 0, l_bytes == null ? 0 : l_bytes.Length);
