@@ -80,10 +80,10 @@ public class ScoreServer
 			System.Collections.Specialized.NameValueCollection l_form = HttpUtility.ParseQueryString(l_body);
 			string l_answer = Answer(l_form);
 			Console.WriteLine("type " + l_form["type"] + ": " + (l_answer ?? "unknown type, error 400"));
-			byte[] l_bytes = l_answer == null ? null : Encoding.UTF8.GetBytes(l_answer);
+			byte[] l_bytes = Encoding.UTF8.GetBytes(l_answer ?? string.Empty);
 			l_context.Response.StatusCode = l_answer == null ? 400 : 200;
 			l_context.Response.ContentType = "text/xml";
-			l_context.Response.OutputStream.Write(l_bytes ?? new byte[0], 0, l_bytes == null ? 0 : l_bytes.Length);
+			l_context.Response.OutputStream.Write(l_bytes, 0, l_bytes.Length);
 			l_context.Response.Close();
 		}
 	}
