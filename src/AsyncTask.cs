@@ -1,20 +1,22 @@
-using System.Threading;
-
 /// <summary>
 /// Work run by GlobalAsyncActions: OnThreadRun on a worker thread, then OnTaskDone on the main
 /// thread once SetTaskDone has been called.
 /// </summary>
 public abstract class AsyncTask {
 
-	private int started = 0;
+	private volatile bool started = false;
 	private volatile bool isDone = false;
 	private volatile bool isSuccess = false;
 
 	public void ThreadRun(){
-		// Marks the task started first; a second thread started before that is seen does nothing.
-		if(Interlocked.Exchange(ref started, 1) == 0){
-			OnThreadRun();
-		}
+		OnThreadRun();
+	}
+
+	/// <summary>
+	/// Called on the main thread before the task's thread is started, so it is started once.
+	/// </summary>
+	public void SetStarted(){
+		started = true;
 	}
 
 	public abstract void OnThreadRun();
@@ -27,7 +29,7 @@ public abstract class AsyncTask {
 	}
 
 	public bool IsStarted(){
-		return started != 0;
+		return started;
 	}
 
 	public bool IsDone(){

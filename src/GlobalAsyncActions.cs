@@ -56,28 +56,30 @@ public class GlobalAsyncActions : MonoBehaviour, IMessageObserver {
 			//Run not started threads
 			for ( int i = 0; i < ioActionsBeingProcessed.Count; ++i ) {
 				AsyncTask lAction = ioActionsBeingProcessed[ i ];
-				// Relies on IsStarted turning true once ThreadRun begins. Until then a new thread
-				// would be started on every frame.
+				// Marked started here, before its thread runs, so that one thread is started for it.
 				if ( !lAction.IsStarted() ) {
+					lAction.SetStarted();
 					Thread ioThread = new Thread( lAction.ThreadRun );
 					ioThread.Start();
 				}
 			}
 
 			//Update Unity data
+			List<AsyncTask> lActionsDone = new List<AsyncTask>();
 			for ( int i = 0; i < ioActionsBeingProcessed.Count; ++i ) {
 				AsyncTask lAction = ioActionsBeingProcessed[ i ];
 				if ( lAction.IsDone() ) {
 					// OnTaskDone runs on the main thread, and exactly once, because the task is
-					// removed in the same frame.
+					// removed in the same frame. A task done after this loop waits for the next one.
 					lAction.OnTaskDone();
+					lActionsDone.Add( lAction );
 				}
 			}
 
 			//Remove finished
 			for ( int i = ioActionsBeingProcessed.Count - 1; i >= 0; --i ) {
 				AsyncTask lAction = ioActionsBeingProcessed[ i ];
-				if ( lAction.IsDone() ) {
+				if ( lActionsDone.Contains( lAction ) ) {
 					ioActionsBeingProcessed.RemoveAt( i );
 				}
 			}
