@@ -20,11 +20,11 @@ public class PlayerStatisticsEvaluator : MonoBehaviour
     private Dictionary<int, int> cacheThemeMedals = new Dictionary<int, int>();
 
     /// <summary>
-    /// Static counters keep rising across ClearCaches calls and across instances, so identifiers
-    /// are never reused within a run.
+    /// Counted anew at each ClearCaches, which empties every cache keyed by these identifiers, so
+    /// they stay within their bits in ComputeEvaluatorHash.
     /// </summary>
-    private static int hashCounterThemes = 1;
-    private static int hashCounterLayouts = 1;
+    private int hashCounterThemes = 1;
+    private int hashCounterLayouts = 1;
 
     void Awake()
     {
@@ -60,6 +60,8 @@ public class PlayerStatisticsEvaluator : MonoBehaviour
         cacheLayoutBestTime.Clear();
         cacheThemeBestScore.Clear();
         cacheThemeMedals.Clear();
+        hashCounterThemes = 1;
+        hashCounterLayouts = 1;
 
         // Build hash identifiers
         if( playerStatistics != null && playerStatistics.statistics != null)

@@ -76,5 +76,12 @@ public class PlayerStatisticsTests
 		l_statistics.AddEntry(Entry("asian", "turtle", StatisticEntry.State.STATE_WON, 3000, 400));
 		l_evaluator.ClearCaches();
 		Assert.Equal(3000, l_evaluator.GetLayoutBestScore("asian", "turtle", l_single, l_won, l_normal));
+		// However often the caches are cleared, a layout's result is not taken for an unknown one's.
+		for (int l_i = 0; l_i < 8192; ++l_i)
+		{
+			l_evaluator.ClearCaches();
+			Assert.Equal(-1, l_evaluator.GetLayoutBestScore("asian", "pyramid", l_single, l_won, l_normal));
+			Assert.Equal(3000, l_evaluator.GetLayoutBestScore("asian", "turtle", l_single, l_won, l_normal));
+		}
 	}
 }
