@@ -15,10 +15,10 @@ public class FilesUtils {
 	public static string ExtractFileNameWithoutExtention(string p_path){
 		// The file name starts after the last forward or back slash, or at 0 if there is none.
 		int lastSlashIndex = Math.Max(p_path.LastIndexOf("/") + 1, p_path.LastIndexOf("\\") + 1);
-		// The last dot is used, so "a.b.txt" gives "a.b"; a dot only in a folder name makes the
-		// length negative and Substring throws.
+		// The last dot is used, so "a.b.txt" gives "a.b"; a dot only in a folder name is no
+		// extension.
 		int firstDotIndex = p_path.LastIndexOf(".");
-		if(firstDotIndex < 0){
+		if(firstDotIndex < lastSlashIndex){
 			firstDotIndex = p_path.Length;
 		}
 		return p_path.Substring(lastSlashIndex, firstDotIndex - lastSlashIndex);
@@ -51,7 +51,10 @@ public class FilesUtils {
 			if(lastSlashIndex > 0){
 				dirPath = p_dir.Substring(0, lastSlashIndex);
 			}
-			Directory.CreateDirectory(dirPath);
+			// A bare file name has no folder to create.
+			if(lastSlashIndex >= 0){
+				Directory.CreateDirectory(dirPath);
+			}
 		}
 	}
 

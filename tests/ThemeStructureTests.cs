@@ -37,6 +37,8 @@ public class ThemeStructureTests
 			l_theme.GetFilesDictionary());
 		Assert.Equal(new Dictionary<string, int> { { "BACKGROUND_MUSIC_COUNT", 1 } }, l_theme.GetIntValuesDictionary());
 		Assert.Equal(0.75f, l_theme.GetFloatValuesDictionary()["SYMBOLS_LIGHT_INTENSITY"]);
+		// A layout's name follows the file name's prefix, also in a folder with a dot.
+		Assert.Equal("oak", FilesUtils.ExtractLayoutNameFromPath("layouts.v2/layout_oak"));
 	}
 
 	[Theory]
