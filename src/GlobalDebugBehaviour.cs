@@ -93,13 +93,12 @@ public class GlobalDebugBehaviour : MonoBehaviour, IMessageObserver {
 
 	
 	public void OnGUI() {
-		bool lisFatalKeyPressed = isKey( ALL_KEYS );
-		// Key-to-flag mapping is shifted by one: F1 shows all, F2 fatal, F3 error, F4 warning, F5
-		// hides.
-		bool lisErrorKeyPressed = isKey( FATAL_KEY );
-		bool lisWarningKeyPressed = isKey( ERROR_KEY );
-		bool lisVerboseKeyPressed = isKey( WARNING_KEY );
-		bool lisHideKeyPressed = isKey( VERBOSE_KEY );
+		bool lisAllKeyPressed = isKey( ALL_KEYS );
+		// F1 shows all, F2 fatal, F3 error, F4 warning, F5 verbose.
+		bool lisFatalKeyPressed = isKey( FATAL_KEY );
+		bool lisErrorKeyPressed = isKey( ERROR_KEY );
+		bool lisWarningKeyPressed = isKey( WARNING_KEY );
+		bool lisVerboseKeyPressed = isKey( VERBOSE_KEY );
 
 		bool lRemoveAll = isKey( REMOVE_ALL_KEY );
 		bool lRemoveFatal = isKey( REMOVE_FATAL_KEY );
@@ -107,11 +106,12 @@ public class GlobalDebugBehaviour : MonoBehaviour, IMessageObserver {
 		bool lRemoveWarning = isKey( REMOVE_WARNING_KEY );
 		bool lRemoveVerbose = isKey( REMOVE_VERBOSE_KEY );
 
-		showVerbose = lisVerboseKeyPressed || lisFatalKeyPressed;
-		showWarning = lisWarningKeyPressed || lisFatalKeyPressed;
-		showError = lisErrorKeyPressed || lisFatalKeyPressed;
-		showFatal = lisFatalKeyPressed;
-		bool lShowNothing = lisHideKeyPressed;
+		showVerbose = lisVerboseKeyPressed || lisAllKeyPressed;
+		showWarning = lisWarningKeyPressed || lisAllKeyPressed;
+		showError = lisErrorKeyPressed || lisAllKeyPressed;
+		showFatal = lisFatalKeyPressed || lisAllKeyPressed;
+		// No key hides the windows: those that hold lines are always drawn.
+		bool lShowNothing = false;
 		// Two columns, each half the screen wide; fatal and error on top, warning and verbose
 		// below.
 		dynamicWindowWidth = (int)( Screen.width / 2 );
@@ -138,22 +138,20 @@ public class GlobalDebugBehaviour : MonoBehaviour, IMessageObserver {
 			dictionary.Clear();
 		}
 		else {
-			// Each remove key targets the list one key off: shift-F2 clears errors and shift-F3
-			// clears fatals.
 			if ( lRemoveFatal ) {
-				if ( dictionary.ContainsKey( MessageDebug.DebugType.ERROR ) ) {
-					dictionary[ MessageDebug.DebugType.ERROR ].Clear();
-				}
-
-				dictionary.Remove( MessageDebug.DebugType.ERROR );
-			}
-
-			if ( lRemoveError ) {
 				if ( dictionary.ContainsKey( MessageDebug.DebugType.FATAL ) ) {
 					dictionary[ MessageDebug.DebugType.FATAL ].Clear();
 				}
 
 				dictionary.Remove( MessageDebug.DebugType.FATAL );
+			}
+
+			if ( lRemoveError ) {
+				if ( dictionary.ContainsKey( MessageDebug.DebugType.ERROR ) ) {
+					dictionary[ MessageDebug.DebugType.ERROR ].Clear();
+				}
+
+				dictionary.Remove( MessageDebug.DebugType.ERROR );
 			}
 
 			if ( lRemoveWarning ) {
