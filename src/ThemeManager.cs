@@ -136,8 +136,11 @@ public sealed class ThemeManager : MonoBehaviour
                 {
                     string l_themeName = l_m.Groups[1].Value;
                     l_themeName = l_themeName.ToLower();
-                    // Add throws if two files map to the same lower-cased theme name.
-                    existingThemeDescriptionFiles.Add(l_themeName, l_s);
+                    // As with the folders, the first file listed for a theme name wins.
+                    if (!existingThemeDescriptionFiles.ContainsKey(l_themeName))
+                    {
+                        existingThemeDescriptionFiles.Add(l_themeName, l_s);
+                    }
                 }
                 else
                 {

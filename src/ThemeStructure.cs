@@ -85,9 +85,9 @@ public class ThemeStructure : JSONBuilder
 
                         string l_desc;
                         getChildString(l_jo, "desc", out l_desc);
-                        // Entries without a language are dropped. A duplicate language throws from
-                        // Add, because it is not checked like the other lists.
-                        if (l_lang != null)
+                        // Entries without a language are dropped. As in the other lists, the first
+                        // entry of a language wins.
+                        if ((l_lang != null) && !infos.ContainsKey(l_lang))
                         {
                             infos.Add(l_lang, new KeyValuePair<string, string>(l_name, l_desc));    
                         }

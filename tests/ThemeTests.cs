@@ -10,6 +10,10 @@ public class ThemeTests
 	{
 		using (TestWorld l_world = new TestWorld())
 		{
+			// Its description is in the persistent path too, and the one listed first is taken.
+			string l_descriptions = Path.Combine(l_world.persistent, "themes_descriptions");
+			Directory.CreateDirectory(l_descriptions);
+			File.Copy(Path.Combine(Application.dataPath, "themes_descriptions", "theme_asian_description.json"), Path.Combine(l_descriptions, "theme_asian_description.json"));
 			Recorder<MessageThemeLoaded> l_loaded = new Recorder<MessageThemeLoaded>(m => m.isSuccess);
 			l_world.StartGame();
 			ThemeManager l_themes = ThemeManager.Instance;
