@@ -1,22 +1,64 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
 public class AsyncFileTests
 {
 	/// <summary>
-	/// Posts the task to a GlobalAsyncActions and runs frames until it is done and handled.
+	/// Posts the tasks to a GlobalAsyncActions and runs frames until they are done and handled.
 	/// </summary>
-	private static void Run(AsyncTask p_task)
+	private static void Run(params AsyncTask[] p_tasks)
 	{
 		MessageDispatcher.Instance.Destroy();
 		EngineLoop.Reset();
 		new GameObject("GlobalAsyncActions").AddComponent<GlobalAsyncActions>();
-		MessageDispatcher.Instance.postMessage(MessageAsyncAction.Create(p_task));
-		Assert.True(Scene.RunUntil(() => p_task.IsDone() && p_task.IsStarted(), 10));
+		foreach (AsyncTask l_task in p_tasks)
+		{
+			MessageDispatcher.Instance.postMessage(MessageAsyncAction.Create(l_task));
+		}
+		Assert.True(Scene.RunUntil(() => Array.TrueForAll(p_tasks, t => t.IsDone() && t.IsStarted()), 10));
 		EngineLoop.Frame(0.01f);
+	}
+
+	/// <summary>
+	/// Waits to be released; once handled, releases the next one and waits until it is done.
+	/// </summary>
+	private class Step : AsyncTask
+	{
+		public readonly ManualResetEventSlim release = new ManualResetEventSlim();
+		public Step next;
+		public int doneCount;
+
+		public override void OnThreadRun()
+		{
+			release.Wait();
+			SetTaskDone(true);
+		}
+
+		public override void OnTaskDone()
+		{
+			++doneCount;
+			if (next != null)
+			{
+				next.release.Set();
+				SpinWait.SpinUntil(next.IsDone);
+			}
+		}
+	}
+
+	[Fact]
+	public void ATaskDoneWhileTheFrameHandlesTheDoneOnesIsHandledOnceInTheNextFrame()
+	{
+		Step l_late = new Step();
+		Step l_first = new Step { next = l_late };
+		l_first.release.Set();
+		// l_late comes first in the list, so it is found not done before l_first's OnTaskDone ends it.
+		Run(l_late, l_first);
+		Assert.Equal(1, l_first.doneCount);
+		Assert.Equal(1, l_late.doneCount);
 	}
 
 	[Fact]
@@ -61,6 +103,10 @@ public class AsyncFileTests
 			Assert.True(l_linesOk && l_bytesOk);
 			Assert.Equal(new[] { "one", "two" }, File.ReadAllLines(l_lines));
 			Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(l_bytes));
+			// A bare file name is a file in the working folder.
+			Run(new AsyncTaskWriteLinesToFile(new[] { "three" }, "lines-bare.txt", ok => l_linesOk = ok));
+			Assert.True(l_linesOk && File.Exists("lines-bare.txt"));
+			File.Delete("lines-bare.txt");
 
 			string l_appended = Path.Combine(l_world.persistent, "e", "queue.txt");
 			Run(new AsyncTaskAppendLinesToFile(new[] { "first\n" }, l_appended, null));
