@@ -11,8 +11,8 @@ public class GlobalAsyncActions : MonoBehaviour, IMessageObserver {
 	private List<AsyncTask> ioActionsBeingProcessed = new List<AsyncTask>();
 
 	void IMessageObserver.OnMessage( IMessage p_msg ) {
-		System.Type pMsgType = p_msg.GetType();
-		if ( pMsgType == typeof( MessageAsyncAction ) ) {
+		System.Type lMsgType = p_msg.GetType();
+		if ( lMsgType == typeof( MessageAsyncAction ) ) {
 			MessageAsyncAction lMessageAsyncAction = (p_msg as MessageAsyncAction);
 			// Queued here and moved into the processing list only in the next Update, so this list
 			// is never changed while it is being iterated.

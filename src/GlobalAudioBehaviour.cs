@@ -16,8 +16,8 @@ public class GlobalAudioBehaviour : MonoBehaviour, IMessageObserver {
 	private float _timeBeforeNextRandomFX = 100;
 
 	void IMessageObserver.OnMessage( IMessage p_msg ) {
-		System.Type pMsgType = p_msg.GetType();
-		if ( pMsgType == typeof( MessagePlayAudioFx ) ) {
+		System.Type lMsgType = p_msg.GetType();
+		if ( lMsgType == typeof( MessagePlayAudioFx ) ) {
 			MessagePlayAudioFx lMessage = p_msg as MessagePlayAudioFx;
 			// The message type is used directly as an index into audioSourceFxArray, so the array
 			// must have a slot for every type value.
@@ -27,14 +27,14 @@ public class GlobalAudioBehaviour : MonoBehaviour, IMessageObserver {
 				lAudioSource.Play();
 			}
 		}
-		else if ( pMsgType == typeof( MessagePlayAudioMusic ) ) {
+		else if ( lMsgType == typeof( MessagePlayAudioMusic ) ) {
 			if ( _audioSourceMusic != null ) {
 				MessagePlayAudioMusic lMessage = p_msg as MessagePlayAudioMusic;
 				_audioSourceMusic.clip = lMessage.audioClip;
 				_audioSourceMusic.Play();
 			}
 		}
-		else if ( pMsgType == typeof( MessageThemeLoaded ) ) {
+		else if ( lMsgType == typeof( MessageThemeLoaded ) ) {
 			if ( _audioSourceMusic != null ) {
 				// The first theme load keeps the current music. Later loads stop it, so Update
 				// picks a clip from the new theme.

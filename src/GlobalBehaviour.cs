@@ -11,8 +11,8 @@ public class GlobalBehaviour : MonoBehaviour, IMessageObserver {
 	
 
 	void IMessageObserver.OnMessage( IMessage p_msg ) {
-		System.Type pMsgType = p_msg.GetType();
-		if ( pMsgType == typeof( MessageThemeLoaded ) ) {
+		System.Type lMsgType = p_msg.GetType();
+		if ( lMsgType == typeof( MessageThemeLoaded ) ) {
 			MessageThemeLoaded lMsg = (MessageThemeLoaded)p_msg;
 			if ( lMsg.isSuccess ) {
 				Debug.Log( "Theme has finished being loaded correctly." );

@@ -38,8 +38,8 @@ public class GlobalDebugBehaviour : MonoBehaviour, IMessageObserver {
 		if ( lMsgType == typeof( MessageDebug ) ) {
 			MessageDebug lMessageDebug = (MessageDebug)p_msg;
 
-			MessageDebug.DebugType pType = lMessageDebug.GetDebugType();
-			switch ( pType ) {
+			MessageDebug.DebugType lType = lMessageDebug.GetDebugType();
+			switch ( lType ) {
 				case MessageDebug.DebugType.REMOVE_ALL:
 				case MessageDebug.DebugType.REMOVE_ALL_FATAL:
 					break;
@@ -57,19 +57,19 @@ public class GlobalDebugBehaviour : MonoBehaviour, IMessageObserver {
 
 				
 				case MessageDebug.DebugType.FATAL:
-					AddLine( pType, lMessageDebug.text );
+					AddLine( lType, lMessageDebug.text );
 					break;
 
 				case MessageDebug.DebugType.ERROR:
-					AddLine( pType, lMessageDebug.text );
+					AddLine( lType, lMessageDebug.text );
 					break;
 
 				case MessageDebug.DebugType.WARNING:
-					AddLine( pType, lMessageDebug.text );
+					AddLine( lType, lMessageDebug.text );
 					break;
 
 				case MessageDebug.DebugType.VERBOSE:
-					AddLine( pType, lMessageDebug.text );
+					AddLine( lType, lMessageDebug.text );
 					break;
 			}          	
 		}

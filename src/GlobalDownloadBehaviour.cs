@@ -9,13 +9,13 @@ using System.Collections;
 public class GlobalDownloadBehaviour : MonoBehaviour, IMessageObserver {
 
 	void IMessageObserver.OnMessage( IMessage p_msg ) {
-		System.Type pMsgType = p_msg.GetType();
+		System.Type lMsgType = p_msg.GetType();
 		// The messages are shared instances, so their fields are copied before the next Create.
-		if ( pMsgType == typeof( MessageDownloadFile ) ) {
+		if ( lMsgType == typeof( MessageDownloadFile ) ) {
 			MessageDownloadFile lMsg = (MessageDownloadFile)p_msg;
 			StartCoroutine( "Download", new object[] { lMsg.www, lMsg.actionOnSuccess, lMsg.actionOnFailed } );
 		}
-		else if ( pMsgType == typeof( MessageDownloadAssetBundle ) ) {
+		else if ( lMsgType == typeof( MessageDownloadAssetBundle ) ) {
 			MessageDownloadAssetBundle lMsg = (MessageDownloadAssetBundle)p_msg;
 			StartCoroutine( "Download", new object[] { lMsg.www, lMsg.actionOnSuccess, lMsg.actionOnFailed } );
 		}

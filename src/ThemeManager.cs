@@ -386,7 +386,7 @@ public sealed class ThemeManager : MonoBehaviour
     /// </summary>
     public int GetThemeLayoutIndex (string p_layoutName)
     {
-        int p_index_0 = -1;
+        int l_index = -1;
         if(this.themeCache != null)		//On essaye d'avoir le layout du theme en cours S'il y en a un de chargé (c'est peut etre le premier lancement)
         {
 			List<Pair<string, string>> l_layoutList = this.themeCache.GetLayouts ();
@@ -395,13 +395,13 @@ public sealed class ThemeManager : MonoBehaviour
 			{
 				if (l_layoutList [l_i].First == p_layoutName)
 				{
-					p_index_0 = l_i;
+					l_index = l_i;
 					break;
 				}
-			};
+			}
         }
 
-        return p_index_0;
+        return l_index;
     }
 
 	/// <summary>
