@@ -6,18 +6,18 @@ public class AsyncTaskReadPlayerStatistics : AsyncTask {
 
 	string absFilePath;
 	string playerID;
-	Action<string, PlayerStatistics> onStatisticsReady1;
-	Action<PlayerStatistics> onStatisticsReady2;
+	Action<string, PlayerStatistics> onStatisticsReadyForPlayer;
+	Action<PlayerStatistics> onStatisticsReady;
 	PlayerStatistics readPlayerStatistics;
 
 	/// <summary>
 	/// The file is read right here in the constructor, on the caller's thread, not in OnThreadRun.
 	/// </summary>
-	public AsyncTaskReadPlayerStatistics(string p_absFilePath, string p_playerID, Action<string, PlayerStatistics> p_onStatisticsReady1, Action<PlayerStatistics> p_onStatisticsReady2){
+	public AsyncTaskReadPlayerStatistics(string p_absFilePath, string p_playerID, Action<string, PlayerStatistics> p_onStatisticsReadyForPlayer, Action<PlayerStatistics> p_onStatisticsReady){
 		absFilePath = p_absFilePath;
 		playerID = p_playerID;
-		onStatisticsReady1 = p_onStatisticsReady1;
-		onStatisticsReady2 = p_onStatisticsReady2;
+		onStatisticsReadyForPlayer = p_onStatisticsReadyForPlayer;
+		onStatisticsReady = p_onStatisticsReady;
 
 		bool success = false;
 		if(File.Exists(absFilePath)){
@@ -53,12 +53,12 @@ public class AsyncTaskReadPlayerStatistics : AsyncTask {
 	/// Both callbacks get the same instance, even when reading failed.
 	/// </summary>
 	public override void OnTaskDone(){
-		if(onStatisticsReady1 != null){
-			onStatisticsReady1(playerID, readPlayerStatistics);
+		if(onStatisticsReadyForPlayer != null){
+			onStatisticsReadyForPlayer(playerID, readPlayerStatistics);
 		}
 
-		if(onStatisticsReady2 != null){
-			onStatisticsReady2(readPlayerStatistics);
+		if(onStatisticsReady != null){
+			onStatisticsReady(readPlayerStatistics);
 		}
 	}
 }

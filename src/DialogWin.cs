@@ -81,14 +81,13 @@ public class DialogWin : MonoBehaviour {
 	public void OnGameIsWon() {
 		int l_score = MahjongManager.Instance.GetCurrentScore();
 		float l_sec = MahjongManager.Instance.GetCurrentTime();
-		// The name says milliseconds, but the value is whole seconds minus 1000, so it is negative
-		// only for games under 1000 seconds.
-		int l_timeBonusMilliSec = ((int)l_sec) - 1000;
+		// Whole seconds minus 1000, so it is negative only for games under 1000 seconds.
+		int l_timeBonusSec = ((int)l_sec) - 1000;
 		// A bonus is only given when the game took under 1000 seconds. Because of integer
 		// division, the multiplier is 3 * (1000 - seconds) / 1000, which rounds down, and it is
 		// applied to the base score. Example: 400 s gives 3 * 600 / 1000 = 1, so a score of 500
 		// earns a bonus of 500. At 700 s or more the multiplier is 0.
-		int l_bonusScore = l_score * (l_timeBonusMilliSec < 0 ? (3 * (-l_timeBonusMilliSec) / 1000) : 0);
+		int l_bonusScore = l_score * (l_timeBonusSec < 0 ? (3 * (-l_timeBonusSec) / 1000) : 0);
 		// This total is what gets shown, saved locally and posted to the server, so the bonus is
 		// part of every stored score.
 		int l_scoreTotal = l_score + l_bonusScore;

@@ -17,11 +17,11 @@ public class FilesUtils {
 		int lastSlashIndex = Math.Max(p_path.LastIndexOf("/") + 1, p_path.LastIndexOf("\\") + 1);
 		// The last dot is used, so "a.b.txt" gives "a.b"; a dot only in a folder name is no
 		// extension.
-		int firstDotIndex = p_path.LastIndexOf(".");
-		if(firstDotIndex < lastSlashIndex){
-			firstDotIndex = p_path.Length;
+		int lastDotIndex = p_path.LastIndexOf(".");
+		if(lastDotIndex < lastSlashIndex){
+			lastDotIndex = p_path.Length;
 		}
-		return p_path.Substring(lastSlashIndex, firstDotIndex - lastSlashIndex);
+		return p_path.Substring(lastSlashIndex, lastDotIndex - lastSlashIndex);
 	}
 
 	public static string ExtractLayoutNameFromPath(string p_path){

@@ -89,9 +89,9 @@ public class GlobalAudioBehaviour : MonoBehaviour, IMessageObserver {
 
 		_timeBeforeNextRandomFX -= Time.deltaTime;
 		if ( _timeBeforeNextRandomFX < 0 ) {
-			// random01 is in about 0.5..1.5, so with 200 the next delay is 100..300 s.
-			float random01 = GlobalUtils.GetRandom( 0, 100 ) / 100.0f + 0.5f;
-			_timeBeforeNextRandomFX = TIME_BETWEEN_RANDOM_FX * random01;
+			// lRandomFactor is in about 0.5..1.5, so with 200 the next delay is 100..300 s.
+			float lRandomFactor = GlobalUtils.GetRandom( 0, 100 ) / 100.0f + 0.5f;
+			_timeBeforeNextRandomFX = TIME_BETWEEN_RANDOM_FX * lRandomFactor;
 			string lBackgroundFxToLoad = GlobalUtils.GetRandomThemeObjectIdentifier( ThemeStructure.BACKGROUND_FX_PREFIX, ThemeStructure.BACKGROUND_FX_COUNT );
 
 			MessageDispatcher.Instance.postMessage( MessagePlayAudioFx.Create(

@@ -265,8 +265,8 @@ public class MahjongRenderingComponent {
 	/// Pushes the CPU arrays to the Unity mesh. Only FULL clears the mesh and sets triangles after
 	/// vertices, so use FULL the first time or whenever the vertex count changes.
 	/// </summary>
-	public void updateMesh( UpdateMesh p_resetMesh ) {
-		switch ( p_resetMesh ) {
+	public void updateMesh( UpdateMesh p_partToUpdate ) {
+		switch ( p_partToUpdate ) {
 		case UpdateMesh.VERTICIES_AND_DIFFUSE:
 			mesh.vertices = vertices;
 			mesh.uv = diffuse;
