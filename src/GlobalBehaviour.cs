@@ -69,7 +69,7 @@ public class GlobalBehaviour : MonoBehaviour, IMessageObserver {
 		MessageDispatcher.Instance.attachObserver( this, typeof( MessageThemeLoaded ) );
 
 		// Keeps the screen awake while the game runs.
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 
 	void Start() {

@@ -114,7 +114,7 @@ public class GlobalDebugBehaviour : MonoBehaviour, IMessageObserver {
 		bool lShowNothing = false;
 		// Two columns, each half the screen wide; fatal and error on top, warning and verbose
 		// below.
-		dynamicWindowWidth = (int)( Screen.width / 2 );
+		dynamicWindowWidth = Screen.width / 2;
 
 		if ( lRemoveAll ) {
 			if ( dictionary.ContainsKey( MessageDebug.DebugType.ERROR ) ) {
