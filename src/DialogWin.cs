@@ -115,7 +115,7 @@ public class DialogWin : MonoBehaviour {
 		l_statEntry.SetTime((int)MahjongManager.Instance.GetCurrentTime());
 		l_statEntry.SetScore(l_scoreTotal);
 		l_statEntry.SetRandom(MahjongManager.Instance.mahjongGrid.getSeed());
-		//0) save new statistics locally
+		// save new statistics locally
 		l_statMgr.AddPlayerStatisticEntry(workingPlayerId, l_statEntry);
 		l_statMgr.WritePlayerStatistics(workingPlayerId, this.OnPlayerStatisticsWrittenOnDisk);
 		_statisticsEvaluator.ClearCaches();
@@ -170,7 +170,7 @@ public class DialogWin : MonoBehaviour {
 			webServerStatsBestPerformances.DoUpdate();
 		}
 		else {
-			//1.1) show information that statistics will be sent later on
+			// show information that statistics will be sent later on
 			_mainToolBar.HideBottomInformation(this.gameObject);
 			_mainToolBar.ShowBottomInformation(this.gameObject, "bottomLine.noConnectionForStatsThatWillBeSentLatterOn", 6.0f, false);
 			
@@ -225,14 +225,14 @@ public class DialogWin : MonoBehaviour {
 	private void OnBestPerformancesForLayoutReady(WebServerStatsUsingPlayer.State p_state) {
 		_mainToolBar.HideBottomInformation(this.gameObject);
 		if(p_state == WebServerStatsUsingPlayer.State.NOK_NO_INTERNET) {
-			//3.1) show information to user that internet is unaccessible
+			// show information to user that internet is unaccessible
 			_mainToolBar.ShowBottomInformation(this.gameObject, "bottomLine.applicationFailedToConnectToServer", 4.0f, false);
 		}
 		else if(p_state == WebServerStatsUsingPlayer.State.NOK_PLAYER_NOT_CREATED) {
 			Debug.LogError("DialogWin NOK_PLAYER_NOT_CREATED should never be...");
 		}
 		else if(p_state == WebServerStatsUsingPlayer.State.OK_FROM_SERVER) {
-			//3.2) show information to user that internet is accessible and score informations have been updated
+			// show information to user that internet is accessible and score informations have been updated
 			_mainToolBar.ShowBottomInformation(this.gameObject, "bottomLine.scoreInformationsHaveBeenReceivedFromServer", 4.0f, false);
 			// Values from the server replace the locally computed player best, but only when they
 			// are non-negative.
@@ -245,7 +245,7 @@ public class DialogWin : MonoBehaviour {
 					webServerStatsBestPerformances.readTask.rankTime);
 		}
 		else if(p_state == WebServerStatsUsingPlayer.State.OK_FROM_CACHE) {
-			//3.2) show information to user that score informations have been read from cache
+			// show information to user that score informations have been read from cache
 			_mainToolBar.ShowBottomInformation(this.gameObject, "bottomLine.scoreInformationsHaveBeenReceivedFromCache", 4.0f, false);
 			// The cached result fills the labels the same way as a server result does.
 			layoutDataManager.UpdateServerRelatedFields(
