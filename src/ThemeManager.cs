@@ -269,12 +269,9 @@ public sealed class ThemeManager : MonoBehaviour
 
     public ThemeStructure BuildThemeStructureFromFile(WWWIP p_www)
     {
-        ThemeStructure l_t = null;
         JSONObject l_json = new JSONObject();
         l_json.BuildFromString(p_www.www.text);
-        l_t = new ThemeStructure(p_www.www.url, l_json);
-
-        return l_t;
+        return new ThemeStructure(p_www.www.url, l_json);
     }
 
     public void LoadTheme(string p_themeNameLowerCase)
