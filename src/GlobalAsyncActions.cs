@@ -9,6 +9,7 @@ using System.Collections.Generic;
 public class GlobalAsyncActions : MonoBehaviour, IMessageObserver {
 	private List<AsyncTask> ioActionsToProcess = new List<AsyncTask>();
 	private List<AsyncTask> ioActionsBeingProcessed = new List<AsyncTask>();
+	private List<AsyncTask> ioActionsDone = new List<AsyncTask>();
 
 	void IMessageObserver.OnMessage( IMessage p_msg ) {
 		System.Type lMsgType = p_msg.GetType();
@@ -65,21 +66,21 @@ public class GlobalAsyncActions : MonoBehaviour, IMessageObserver {
 			}
 
 			//Update Unity data
-			List<AsyncTask> lActionsDone = new List<AsyncTask>();
+			ioActionsDone.Clear();
 			for ( int i = 0; i < ioActionsBeingProcessed.Count; ++i ) {
 				AsyncTask lAction = ioActionsBeingProcessed[ i ];
 				if ( lAction.IsDone() ) {
 					// OnTaskDone runs on the main thread, and exactly once, because the task is
 					// removed in the same frame. A task done after this loop waits for the next one.
 					lAction.OnTaskDone();
-					lActionsDone.Add( lAction );
+					ioActionsDone.Add( lAction );
 				}
 			}
 
 			//Remove finished
 			for ( int i = ioActionsBeingProcessed.Count - 1; i >= 0; --i ) {
 				AsyncTask lAction = ioActionsBeingProcessed[ i ];
-				if ( lActionsDone.Contains( lAction ) ) {
+				if ( ioActionsDone.Contains( lAction ) ) {
 					ioActionsBeingProcessed.RemoveAt( i );
 				}
 			}
